@@ -1,0 +1,7 @@
+namespace SolmeTix
+{
+    public interface IPositionedItemVM : IItemVM
+    {
+        ItemPositionEnum Position { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+using Avalonia.Controls.Primitives;
+using Avalonia.Interactivity;
+
+namespace SolmeTix.Presentation.Bindings;
+
+public class CheckBoxFrameWithToggleButtonBinder : BindingController<ToggleButton, ICheckBoxFrame>
+{
+    protected override void Bind()
+    {
+        SubscribeOnPropertyChanged(Frame, nameof(Frame.DisplayText), UpdateText);
+        SubscribeOnPropertyChanged(Frame, nameof(Frame.Checked), UpdateChecked);
+        UpdateText();
+        UpdateChecked();
+        View.Checked += OnViewIsCheckedChanged;
+        View.Unchecked += OnViewIsCheckedChanged;
+    }
+
+    private void UpdateText()
+    {
+        if (View.Content as string == Frame.DisplayText)
+        {
+            return;
+        }
+
+        View.Content = Frame.DisplayText;
+    }
+
+    private void UpdateChecked()
+    {
+        if (View.IsChecked == Frame.Checked)
+        {
+            return;
+        }
+
+        View.IsChecked = Frame.Checked;
+    }
+
+    private void OnViewIsCheckedChanged(object? sender, RoutedEventArgs e)
+    {
+        Frame.Checked = View.IsChecked;
+    }
+
+    protected override void Unbind()
+    {
+        View.Checked -= OnViewIsCheckedChanged;
+        View.Unchecked -= OnViewIsCheckedChanged;
+
+        base.Unbind();
+    }
+}
