@@ -10,7 +10,7 @@ public class ListFrameWithContextMenuBinder : BindingController<ContextMenu, ILi
     {
         var style = new Style((x) => x.OfType<MenuItem>())
         {
-            new Setter(MenuItem.CommandProperty, ReactiveCommand.Create(OnItemClick)),
+            Setters = { new Setter(MenuItem.CommandProperty, ReactiveCommand.Create(OnItemClick)) },
         };
 
         View.Styles.Add(style);

@@ -1,0 +1,9 @@
+using System;
+
+namespace SolmeTix.Platform.Presentation
+{
+    public class ConsoleLogService : ILogService
+    {
+        public void Log(string message) => Console.WriteLine(message);
+    }
+}
