@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using SolmeTix;
@@ -38,6 +39,17 @@ namespace SolmeTix.Avalonia.Tests
             window.Show();
             Dispatcher.UIThread.RunJobs();
             return window;
+        }
+
+        /// <summary>
+        /// Presses and releases the left mouse button over the middle of the control, as a user clicks.
+        /// </summary>
+        public static void Click(Window window, Visual control)
+        {
+            var point = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
+            window.MouseDown(point, MouseButton.Left);
+            window.MouseUp(point, MouseButton.Left);
+            Dispatcher.UIThread.RunJobs();
         }
     }
 }

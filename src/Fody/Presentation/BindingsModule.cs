@@ -15,6 +15,7 @@ namespace SolmeTix
             batch.RegisterController(() => new CommandFrameWithUIElementBinder());
             batch.RegisterController(() => new ImageViewFrameWithImageBinder());
             batch.RegisterController(() => new TextFrameWithTextBlockBinder());
+            batch.RegisterController(() => new TextFrameWithRunBinder());
             batch.RegisterController(() => new StringWithTextBlockBinder());
             batch.RegisterController(() => new ListFrameWithItemsControlBinder());
             batch.RegisterController(() => new ListFrameWithListBoxBinder());
@@ -30,6 +31,7 @@ namespace SolmeTix
 
             batch.RegisterController(() => new PageWithFrameworkElementDataContextBinder()); 
             batch.RegisterController(() => new WindowWithFrameworkElementDataContextBinder()); 
+            batch.RegisterController(() => new ViewModelWithFrameworkElementDataContextBinder());
 
             batch.RegisterController(() => new ButtonFrameWithMenuItemBinding());
             batch.RegisterController(() => new CheckBoxFrameWithMenuItemBinding());
