@@ -254,6 +254,7 @@ namespace SolmeTix
         public EditorRequestType ReturnKeyType { get; set; }
         public void RequestEditorAction(EditorRequestType request)
         {
+            ActionRequested?.Invoke(request);
         }
 
         public event Action<EditorRequestType> ActionRequested;

@@ -116,6 +116,12 @@ public class AutocompleteFrameWithAutocompleteBoxBinding : BindingController<Aut
 
     private void UpdateText()
     {
+        if (View.Text == Frame.Text)
+        {
+            return;
+        }
+
+        View.Text = Frame.Text;
     }
 
     private void UpdateMaxLength()
@@ -133,6 +139,11 @@ public class AutocompleteFrameWithAutocompleteBoxBinding : BindingController<Aut
         if (!Frame.IsVisible() || !Frame.IsEnabled() || !Frame.Active)
         {
             return;
+        }
+
+        if (!View.IsKeyboardFocusWithin)
+        {
+            View.Focus();
         }
     }
 
