@@ -51,7 +51,6 @@ namespace SolmeTix
             public void Replace<T>(Func<T> factory)
             {
                 _factories[typeof(T)] = () => factory();
-                _instances.Remove(typeof(T));
             }
 
             public void RegisterController(Func<IController> factory)
