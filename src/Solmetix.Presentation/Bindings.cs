@@ -203,6 +203,7 @@ namespace SolmeTix.Presentation.Bindings
                     View.SelectedItem = Frame.GetItemAtIndex(index);
                     return;
                 }
+                View.SelectedItem = null;
             }
             else
             {
@@ -344,15 +345,18 @@ namespace SolmeTix.Presentation.Bindings
             if (args.PropertyName == nameof(Frame.Items)) UpdateItems();
         }
 
+        private bool _lockSelection;
         private void UpdateItems()
         {
+            _lockSelection = true;
             View.ItemsSource = Frame.Items;
+            _lockSelection = false;
             View.SelectedIndex = Frame.SelectedItemIndex;
         }
         
         private void ViewOnSelectionChanged(object? sender, SelectionChangedEventArgs e)
         {
-            if (View.SelectedIndex == Frame.SelectedItemIndex) return;
+            if (_lockSelection || View.SelectedIndex == Frame.SelectedItemIndex) return;
             Frame.SelectedItemIndex = View.SelectedIndex;
         }
 

@@ -42,12 +42,23 @@ namespace SolmeTix.Avalonia.Tests
             TestApp.Show(combo);
             combo.BindFrame(frame);
             Assert.Equal("Pick", combo.PlaceholderText);
+            frame.Hint = "Choose";
+            Assert.Equal("Choose", combo.PlaceholderText);
             Assert.Equal(new[] { "One", "Two" }, combo.Items.Select(x => x.ToString()));
 
             frame.SelectedItemIndex = 1;
             Assert.Equal(1, combo.SelectedIndex);
             combo.SelectedIndex = 0;
             Assert.Equal(1, frame.Value);
+            var changes = new List<string>();
+            frame.PropertyChanged += (_, e) => changes.Add(e.PropertyName!);
+            frame.Items = new() { new SelectorOption<int>(3, "Three") };
+            Assert.Equal(3, frame.Value);
+            Assert.Contains("Value", changes);
+            Assert.Equal(0, combo.SelectedIndex);
+            frame.Items = null;
+            Assert.Equal(0, frame.Value);
+            Assert.Equal(-1, combo.SelectedIndex);
         }
 
         [AvaloniaFact]
@@ -85,6 +96,9 @@ namespace SolmeTix.Avalonia.Tests
             Assert.Same(paris, box.SelectedItem);
             box.SelectedItem = berlin;
             Assert.Equal("BER", frame.Value);
+            frame.Items = null;
+            Assert.Null(box.SelectedItem);
+            Assert.Null(frame.Value);
 
             frame.RequestEditorAction(EditorRequestType.Done);
             Assert.Equal(new[] { EditorRequestType.Done }, requests);

@@ -61,6 +61,9 @@ namespace SolmeTix.Avalonia.Tests
             Assert.Equal(new object[] { "c" }, clicked);
             view.SelectedItem = null;
             Assert.Empty(frame.SelectedItemsIndexes);
+            frame.SelectedItemsIndexes = new[] { 0 };
+            frame.SelectedItemsIndexes = null;
+            Assert.Null(view.SelectedItem);
 
             view.SelectionMode = SelectionMode.Multiple;
             frame.SelectedItemsIndexes = new[] { 0, 2 };

@@ -37,7 +37,6 @@ namespace SolmeTix
             {
                 if (_hint == value) return;
                 _hint = value;
-                DisplayHint = TranslationEnabled ? (value == null ? null : Language.Translate(value)) : value;
                 FirePropertyChanged("Hint");
                 UpdateDisplayHint();
             }
@@ -98,7 +97,13 @@ namespace SolmeTix
                 {
                     _selectedItemIndex = -1;
                 }
+                _value = _selectedItemIndex < 0 ? default(T) : _options[_selectedItemIndex].Value;
                 FirePropertyChanged("Items");
+                if (!ValueEquator<T>.IsEquals(v, _value))
+                {
+                    FirePropertyChanged("Value");
+                    FirePropertyChanged("DisplayText");
+                }
                 if (ciIndex == _selectedItemIndex) return;
                 FirePropertyChanged("SelectedItemIndex");
             }

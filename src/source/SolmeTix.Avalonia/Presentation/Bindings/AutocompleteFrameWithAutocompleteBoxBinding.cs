@@ -95,7 +95,7 @@ public class AutocompleteFrameWithAutocompleteBoxBinding : BindingController<Aut
             return;
         }
 
-        Frame.SelectedItemIndex = Frame.Items.IndexOf(View.SelectedItem);
+        Frame.SelectedItemIndex = Frame.Items?.IndexOf(View.SelectedItem) ?? -1;
     }
 
     private void UpdateSelectedItem()
