@@ -23,9 +23,9 @@ namespace System
                 var child = children[i];
                 if (child != null)
                 {
-                    var fe = child as T;
-                    if (fe != null)
-                        return fe;
+                    var match = child as T;
+                    if (match != null)
+                        return match;
                 }
 
                 var result = child.FindChild<T>();
@@ -51,11 +51,11 @@ namespace System
             {
                 var child = children[i];
                 var visual = child as Visual;
-                var fe = child as T;
-                if (fe != null)
+                var match = child as T;
+                if (match != null)
                 {
                     if (visual?.Name == name)
-                        return fe;
+                        return match;
                 }
 
                 var result = child.FindChildByName<T>(name);

@@ -162,7 +162,6 @@ public class AutocompleteFrameWithAutocompleteBoxBinding : BindingController<Aut
             return;
         }
 
-        var text = View.Text;
-        Frame.Text = text;
+        Frame.Text = View.Text;
     }
 }

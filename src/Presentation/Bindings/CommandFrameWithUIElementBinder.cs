@@ -17,7 +17,7 @@ public class CommandFrameWithUIElementBinder : BindingController<Control, IComma
         RunWhenUnbind(() => { view.Tapped -= OnViewTapped; });
     }
 
-    private void OnViewTapped(object? sender, TappedEventArgs tappedRoutedEventArgs)
+    private void OnViewTapped(object? sender, TappedEventArgs e)
     {
         Frame.Execute();
     }

@@ -12,11 +12,11 @@ public class SwitchFrameLanguageController : FrameController<ISwitchFrame>
     protected override void Bind()
     {
         Language.CurrentCultureChanged += OnCultureChanged;
-        Language.TranslationEnabledChanged += OnTranslationEnableChanged;
+        Language.TranslationEnabledChanged += OnTranslationEnabledChanged;
         Frame.UpdateDisplayText();
     }
 
-    private void OnTranslationEnableChanged(bool enabled)
+    private void OnTranslationEnabledChanged(bool enabled)
     {
         Frame.UpdateDisplayText();
     }
@@ -29,7 +29,7 @@ public class SwitchFrameLanguageController : FrameController<ISwitchFrame>
     protected override void Unbind()
     {
         Language.CurrentCultureChanged -= OnCultureChanged;
-        Language.TranslationEnabledChanged -= OnTranslationEnableChanged;
+        Language.TranslationEnabledChanged -= OnTranslationEnabledChanged;
 
         base.Unbind();
     }

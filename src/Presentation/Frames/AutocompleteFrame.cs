@@ -90,21 +90,21 @@ namespace SolmeTix
             set
             {
                 if (ReferenceEquals(_options, value)) return;
-                var v = Value;
+                var previousValue = Value;
                 _options = value;
-                var ciIndex = _selectedItemIndex;
+                var previousIndex = _selectedItemIndex;
                 if (_options == null || _selectedItemIndex >= _options.Count)
                 {
                     _selectedItemIndex = -1;
                 }
                 _value = _selectedItemIndex < 0 ? default(T) : _options[_selectedItemIndex].Value;
                 FirePropertyChanged("Items");
-                if (!ValueEquator<T>.IsEquals(v, _value))
+                if (!ValueEquator<T>.IsEquals(previousValue, _value))
                 {
                     FirePropertyChanged("Value");
                     FirePropertyChanged("DisplayText");
                 }
-                if (ciIndex == _selectedItemIndex) return;
+                if (previousIndex == _selectedItemIndex) return;
                 FirePropertyChanged("SelectedItemIndex");
             }
         }
@@ -133,10 +133,10 @@ namespace SolmeTix
 
                 if (_selectedItemIndex == value) return;
                 _selectedItemIndex = value;
-                var ci = Items;
-                if (ci != null)
+                var items = Items;
+                if (items != null)
                 {
-                    _value = _selectedItemIndex < 0 ? default(T) : ci[_selectedItemIndex].Value;
+                    _value = _selectedItemIndex < 0 ? default(T) : items[_selectedItemIndex].Value;
                 }
                 FirePropertyChanged("SelectedItemIndex");
                 FirePropertyChanged("Value");
@@ -188,8 +188,7 @@ namespace SolmeTix
         {
             get
             {
-                var v = Value;
-                return GetDisplayText?.Invoke(v, Text);
+                return GetDisplayText?.Invoke(Value, Text);
             }
         }
 
@@ -197,16 +196,14 @@ namespace SolmeTix
 
         ISelectorOption ISelectorFrame.GetItemAtIndex(int index)
         {
-            var i = Items;
-            return i == null ? null : i[index];
+            return Items?[index];
         }
 
         IEnumerable<ISelectorOption> ISelectorFrame.Items
         {
             get
             {
-                var ci = Items;
-                return ci?.Cast<ISelectorOption>();
+                return Items?.Cast<ISelectorOption>();
             }
         }
 

@@ -67,14 +67,14 @@ namespace SolmeTix
         {
             CheckState = success ? SwitchCheckState.Unchecked : SwitchCheckState.Checked;
         }
-        private SwitchCheckState _switchCheckCheckState;
+        private SwitchCheckState _checkState;
         public SwitchCheckState CheckState
         {
-            get => _switchCheckCheckState;
+            get => _checkState;
             set
             {
-                if (_switchCheckCheckState == value) return;
-                _switchCheckCheckState = value;
+                if (_checkState == value) return;
+                _checkState = value;
                 FirePropertyChanged("CheckState");
                 FirePropertyChanged("Checked");
             }
@@ -117,11 +117,11 @@ namespace SolmeTix
 
         public bool? Checked
         {
-            get => _switchCheckCheckState == SwitchCheckState.Checked ||
-                   _switchCheckCheckState == SwitchCheckState.CheckInProgress;
+            get => _checkState == SwitchCheckState.Checked ||
+                   _checkState == SwitchCheckState.CheckInProgress;
             set
             {
-                _switchCheckCheckState = value.GetValueOrDefault()
+                _checkState = value.GetValueOrDefault()
                     ? SwitchCheckState.Checked
                     : SwitchCheckState.Unchecked;
                 FirePropertyChanged("Checked");
